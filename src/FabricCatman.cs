@@ -1,0 +1,42 @@
+using DG.Tweening;
+using UnityEngine;
+public static class FabricCatman
+{
+    public static CatmanState CreateCatman(CMSEntity _config, bool iH) {
+        CatmanData data = _config.Get<CatmanData>();
+        CatmanState state = new CatmanState()
+        {
+            _startConfig = _config,
+            isHatter = iH,
+            isEnd = _config.id == "CMS/Catmans/CatmanEnd",
+
+            maxHP = data.hp,
+            currentHP = data.hp,
+
+            walkSpeed = data.walkSpeed + G.GameState.stats.dictCatmanMinusSpeed[_config.id],
+            pauseMin = data.pauseMin,
+            pauseMax = data.pauseMax,
+            wanderRadius = data.wanderRadius,
+            driftRadius = data.driftRadius,
+
+            canFlee = data.canFlee,
+            fleeRadius = data.fleeRadius,
+            fleeSpeed = data.fleeSpeed + G.GameState.stats.dictCatmanMinusSpeed[_config.id],
+            fleeStep =  data.fleeStep,
+
+            specialReward = 0,
+        };
+        // Hatters always get flee behaviour and more HP, whatever their config says.
+        if (iH && G.GameState != null)
+        {
+            state.canFlee = true;
+            state.maxHP *= G.GameState.stats.hatterMultHp;
+            state.currentHP *= G.GameState.stats.hatterMultHp;
+            // Reward is the soul count times the multiplier, cut toward zero: 5 souls × 1.5 gives
+            // 7.
+            state.specialReward = (int)((float)G.GameState.stats.dictCatmanIdToSoulCount[_config.id] * G.GameState.stats.hatterMultReward);
+        }
+     
+        return state;
+    }
+}

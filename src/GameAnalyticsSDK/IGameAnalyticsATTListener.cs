@@ -1,0 +1,13 @@
+namespace GameAnalyticsSDK
+{
+    /// <summary>
+    /// One callback per App Tracking Transparency authorization outcome on iOS.
+    /// </summary>
+    public interface IGameAnalyticsATTListener
+    {
+        void GameAnalyticsATTListenerNotDetermined();
+        void GameAnalyticsATTListenerRestricted();
+        void GameAnalyticsATTListenerDenied();
+        void GameAnalyticsATTListenerAuthorized();
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Callback receiving the loaded scene's name as a plain string.
+/// </summary>
+public interface IOnSceneLoaded
+{
+    void SceneLoaded(string n);
+}
