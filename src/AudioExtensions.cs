@@ -2,7 +2,6 @@ using System;
 using GameAnalyticsSDK;
 using UnityEngine;
 using Object = UnityEngine.Object;
-using CMS;
 
 public static class AudioExtensions
 {

@@ -25,6 +25,17 @@ public class BasicMenu: MonoBehaviour, IService, INeedCameraForCanvas, IOnSceneL
         {
             basicUI.transform.GetChild(1).gameObject.SetActive(true);
         });
+        // The language panel's body holds a title, then the ru and en buttons.
+        var languageBody = basicUI.transform.GetChild(5).GetChild(0);
+        languageBody.GetChild(1).GetComponent<GenericButton>().OnClick.AddListener(() => SetLanguage("ru"));
+        languageBody.GetChild(2).GetComponent<GenericButton>().OnClick.AddListener(() => SetLanguage("en"));
+    }
+
+    private void SetLanguage(string language)
+    {
+        G.LocSystem.language = language;
+        G.LocSystem.UpdateTexts();
+        basicUI.transform.GetChild(5).GetComponent<UIPanelScaler>().Close();
     }
 
     /// <summary>

@@ -1,17 +1,6 @@
 using UnityEngine;
 
 /// <summary>
-/// The order of the values matters only where the enum is stored as a number. Appending new values
-/// keeps existing ones unchanged.
-/// </summary>
-public enum CursorType
-{
-    justPoint,
-    clickIt,
-    travel
-}
-
-/// <summary>
 /// Texture and hotspot pairs for the two configurable cursors. The travel cursor has no entries
 /// here.
 /// </summary>

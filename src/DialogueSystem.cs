@@ -5,7 +5,6 @@ using DG.Tweening;
 using TMPEffects.CharacterData;
 using UnityEngine;
 using UnityEngine.UI;
-using CMS;
 using TMPEffects.Components;
 using TMPEffects.TextProcessing;
 using TMPro;

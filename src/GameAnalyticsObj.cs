@@ -16,6 +16,7 @@ public class GameAnalyticsObj : MonoBehaviour, IService
         gameObject.AddComponent<GA_SpecialEvents>();
 
         GameAnalytics.Initialize();
+        isInited = true;
         SetDefaults();
     }
 

@@ -102,7 +102,7 @@ public class GameMain : MonoBehaviour
     void FirstLooseCheck()
     {
         // Only the first loss advances this lore state; later rounds leave it unchanged.
-        if (G.GameState.Lore.State == CoreLoreState.NotLosed)
+        if (G.GameState.Lore.State == LoreState.StartTalk)
         {
             G.GameState.Lore.NextState();
         }

@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// Member order sets integer values; appending keeps existing ones stable.
+/// </summary>
 public enum TooltipType
 {
     GardenTileTooltip,

@@ -14,7 +14,7 @@ public class Ending : MonoBehaviour
     
     void Start()
     {
-        AudioExtensions.PlayAsMusic(R.Audio.endMusicForRealNotSteal);
+        AudioExtensions.PlayAsMusic(R.Audio.endMusicForRealNotSteal, false);
         endCanvasGroup.alpha = 0;
         endCanvasGroup.interactable = false;
         endCanvasGroup.blocksRaycasts = false;

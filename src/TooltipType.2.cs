@@ -1,9 +1,0 @@
-/// <summary>
-/// Member order sets integer values; appending keeps existing ones stable.
-/// </summary>
-public enum TooltipType
-{
-    GardenTileTooltip,
-    UpgradeTooltip,
-    ArtefactTooltip
-}

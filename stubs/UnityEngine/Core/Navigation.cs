@@ -1,0 +1,131 @@
+// Stand-in for Unity's navigation (UnityEngine.AI) and NavMeshPlus' NavMeshSurface: one shared 2D navmesh in the
+// XY plane, baked from the non-trigger Box and Polygon colliders under each surface.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.AI;
+
+namespace UnityEngine.AI
+{
+    public struct NavMeshHit
+    {
+        public Vector3 position;
+        public float distance;
+        public bool hit;
+    }
+
+    public struct NavMeshTriangulation
+    {
+        public Vector3[] vertices;
+        public int[] indices;
+    }
+
+    public static class NavMesh
+    {
+        public const int AllAreas = -1;
+        static readonly Dictionary<object, List<Vector3>> _data = new Dictionary<object, List<Vector3>>();
+
+        static NavMesh() { World.ResetHooks += () => _data.Clear(); }
+
+        internal static void Set(object owner, List<Vector3> triangles) => _data[owner] = triangles;
+        internal static void Remove(object owner) => _data.Remove(owner);
+
+        public static NavMeshTriangulation CalculateTriangulation()
+        {
+            var v = _data.Values.SelectMany(t => t).ToArray();
+            return new NavMeshTriangulation { vertices = v, indices = Enumerable.Range(0, v.Length).ToArray() };
+        }
+
+        /// <summary>The nearest point of the mesh (in XY) within maxDistance of sourcePosition.</summary>
+        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
+        {
+            hit = default;
+            float best = float.MaxValue;
+            var p = (Vector2)sourcePosition;
+            foreach (var tris in _data.Values)
+                for (int i = 0; i + 2 < tris.Count; i += 3)
+                {
+                    var q = Closest(p, tris[i], tris[i + 1], tris[i + 2]);
+                    float d = (q - p).magnitude;
+                    if (d < best) { best = d; hit.position = new Vector3(q.x, q.y, sourcePosition.z); }
+                }
+            hit.distance = best;
+            hit.hit = best <= maxDistance;
+            if (!hit.hit) hit.position = Vector3.zero;
+            return hit.hit;
+        }
+
+        static Vector2 Closest(Vector2 p, Vector2 a, Vector2 b, Vector2 c)
+        {
+            float d1 = Cross(b - a, p - a), d2 = Cross(c - b, p - b), d3 = Cross(a - c, p - c);
+            bool neg = d1 < 0 || d2 < 0 || d3 < 0, pos = d1 > 0 || d2 > 0 || d3 > 0;
+            if (!(neg && pos)) return p;
+            var best = OnSegment(p, a, b);
+            foreach (var q in new[] { OnSegment(p, b, c), OnSegment(p, c, a) })
+                if ((q - p).sqrMagnitude < (best - p).sqrMagnitude) best = q;
+            return best;
+        }
+
+        static float Cross(Vector2 u, Vector2 v) => u.x * v.y - u.y * v.x;
+
+        static Vector2 OnSegment(Vector2 p, Vector2 a, Vector2 b)
+        {
+            var ab = b - a;
+            float t = ab.sqrMagnitude < 1e-12f ? 0 : Mathf.Clamp01(((p.x - a.x) * ab.x + (p.y - a.y) * ab.y) / ab.sqrMagnitude);
+            return a + ab * t;
+        }
+    }
+}
+
+namespace NavMeshPlus.Components
+{
+    public class NavMeshSurface : MonoBehaviour
+    {
+        public void BuildNavMesh()
+        {
+            var tris = new List<Vector3>();
+            foreach (var c in GetComponentsInChildren<Collider2D>().Where(c => !c.isTrigger && c.enabled))
+            {
+                if (c is BoxCollider2D box)
+                {
+                    Vector3 P(float x, float y) => c.transform.TransformPoint(box.offset + new Vector2(x * box.size.x, y * box.size.y) * 0.5f);
+                    tris.AddRange(new[] { P(-1, -1), P(1, -1), P(1, 1), P(-1, -1), P(1, 1), P(-1, 1) });
+                }
+                else if (c is PolygonCollider2D poly)
+                    tris.AddRange(EarClip(poly.points.Select(p => c.transform.TransformPoint(p + poly.offset)).ToList()));
+            }
+            NavMesh.Set(this, tris);
+        }
+
+        public void RemoveData() => NavMesh.Remove(this);
+
+        void OnDestroy() => RemoveData();
+
+        static IEnumerable<Vector3> EarClip(List<Vector3> poly)
+        {
+            float area = 0;
+            for (int i = 0; i < poly.Count; i++) { var a = poly[i]; var b = poly[(i + 1) % poly.Count]; area += a.x * b.y - b.x * a.y; }
+            if (area < 0) poly.Reverse();
+            var result = new List<Vector3>();
+            int guard = poly.Count * poly.Count;
+            while (poly.Count > 3 && guard-- > 0)
+                for (int i = 0; i < poly.Count; i++)
+                {
+                    Vector3 a = poly[(i + poly.Count - 1) % poly.Count], b = poly[i], c = poly[(i + 1) % poly.Count];
+                    if ((b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x) <= 0) continue;
+                    if (poly.Any(p => p != a && p != b && p != c && Inside(p, a, b, c))) continue;
+                    result.AddRange(new[] { a, b, c });
+                    poly.RemoveAt(i);
+                    break;
+                }
+            if (poly.Count == 3) result.AddRange(poly);
+            return result;
+        }
+
+        static bool Inside(Vector3 p, Vector3 a, Vector3 b, Vector3 c)
+        {
+            float S(Vector3 u, Vector3 v, Vector3 w) => (v.x - u.x) * (w.y - u.y) - (v.y - u.y) * (w.x - u.x);
+            return S(a, b, p) >= 0 && S(b, c, p) >= 0 && S(c, a, p) >= 0;
+        }
+    }
+}
