@@ -39,8 +39,7 @@ public class BotController : MonoBehaviour
 
     private void StartBot()
     {
-        // timerToGoUpgrade is created only when a bot starts. Update calls it every frame, so
-        // StartBot must run before the first Update that reaches it.
+        // timerToGoUpgrade is created only when a bot starts; until then Update skips it.
         timerToGoUpgrade = new Timer(20);
         state = BotState.running;
         FSM.SetState(new ExitGameState());
@@ -65,7 +64,7 @@ public class BotController : MonoBehaviour
     public void Update()
     {
          timerToEnd.UpdateTimer();
-         timerToGoUpgrade.UpdateTimer();
+         timerToGoUpgrade?.UpdateTimer();
          // The FSM ticks only while running. StartEndCoroutine flips the state to end, so
          // ExitGameState is entered once rather than every frame.
          if (state is BotState.running)

@@ -165,6 +165,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour Owner;
         internal IEnumerator Routine;
+        internal int Frame;
     }
 
     public class Transform : Component, IEnumerable

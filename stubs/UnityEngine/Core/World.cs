@@ -189,7 +189,7 @@ namespace UnityEngine
         // ---------- coroutines ----------
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { Owner = owner, Routine = routine };
+            var co = new Coroutine { Owner = owner, Routine = routine, Frame = Time.frameCount };
             if (Step(co)) _coroutines.Add(co);
             return co;
         }
@@ -204,6 +204,8 @@ namespace UnityEngine
         {
             foreach (var co in _coroutines.ToList())
             {
+                if (co.Frame == Time.frameCount) continue;
+                co.Frame = Time.frameCount;
                 if (co.Owner == null || !co.Owner.gameObject.activeInHierarchy || !Step(co)) _coroutines.Remove(co);
             }
         }
