@@ -195,6 +195,7 @@ public class GameDataService : MonoBehaviour, IService
     {
         UnityEngine.Debug.Log("Creating new game");
 
+        G.GameState.ResetAllDataForNewSaveFile();
         G.GAO.SetDefaults();
 
         _hasValidSave = false;
