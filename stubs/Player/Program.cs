@@ -64,7 +64,7 @@ static void Pointer(string path, params string[] steps)
 {
     var go = GameObject.Find(path);
     if (go == null) { Console.WriteLine($"no active object '{path}'"); return; }
-    var data = new PointerEventData { position = Input.mousePosition };
+    var data = new PointerEventData();
     foreach (var step in steps)
     {
         foreach (var c in go.GetComponents<Component>().ToList())

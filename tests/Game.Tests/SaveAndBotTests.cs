@@ -59,7 +59,8 @@ public class SaveAndBotTests
             {
                 var type = JsonDocument.Parse(line).RootElement.GetProperty("type").GetString();
                 events.Add(type);
-                if (type == "GameStarted") writer.WriteLine("{\"type\":\"Start\",\"payload\":{\"durationSeconds\":5,\"autoStop\":true}}");
+                // The host answers after the game has run some frames, as a real host does.
+                if (type == "GameStarted") { Thread.Sleep(300); writer.WriteLine("{\"type\":\"Start\",\"payload\":{\"durationSeconds\":5,\"autoStop\":true}}"); }
                 if (type == "GameFinished") break;
             }
         });

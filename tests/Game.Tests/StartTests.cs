@@ -18,6 +18,7 @@ public class StartTests
         Assert.True(G.GameDataService.HasValidSave);
         Assert.Contains("game_save", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.All(typeof(R.Audio).GetFields(), f => Assert.NotNull(f.GetValue(null)));
         Assert.Empty(Play.Errors);
     }
 

@@ -85,8 +85,5 @@ namespace UnityEngine.EventSystems
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 
-    public class PointerEventData
-    {
-        public Vector2 position;
-    }
+    public class PointerEventData { }
 }

@@ -10,8 +10,6 @@ namespace UnityEngine.AI
     public struct NavMeshHit
     {
         public Vector3 position;
-        public float distance;
-        public bool hit;
     }
 
     public struct NavMeshTriangulation
@@ -49,10 +47,8 @@ namespace UnityEngine.AI
                     float d = (q - p).magnitude;
                     if (d < best) { best = d; hit.position = new Vector3(q.x, q.y, sourcePosition.z); }
                 }
-            hit.distance = best;
-            hit.hit = best <= maxDistance;
-            if (!hit.hit) hit.position = Vector3.zero;
-            return hit.hit;
+            if (best > maxDistance) hit.position = Vector3.zero;
+            return best <= maxDistance;
         }
 
         static Vector2 Closest(Vector2 p, Vector2 a, Vector2 b, Vector2 c)

@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public virtual string name { get => _name; set => _name = value ?? ""; }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => _id;
 
         static bool IsNull(Object o) => o is null || o._destroyed;
         public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
@@ -52,7 +51,6 @@ namespace UnityEngine
         /// <summary>Prefab templates and trees still being built: no messages, not found by Find.</summary>
         internal bool _isAsset;
         public int layer;
-        public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, false) { World.AddRoot(this); }
@@ -119,7 +117,6 @@ namespace UnityEngine
         internal GameObject _go;
         public GameObject gameObject => _go;
         public Transform transform => _go?._transform;
-        public string tag => _go.tag;
         public override string name { get => _go != null ? _go.name : base.name; set { if (_go != null) _go.name = value; else base.name = value; } }
 
         public T GetComponent<T>() => _go.GetComponent<T>();
@@ -177,8 +174,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
         public Vector3 localScale { get => _localScale; set => _localScale = value; }
-        public Vector3 localEulerAngles { get => _localEuler; set => _localEuler = value; }
-        public Quaternion localRotation { get => Quaternion.Euler(_localEuler); set => _localEuler = value.eulerAngles; }
         public Vector3 eulerAngles
         {
             get => _parent == null ? _localEuler : _parent.eulerAngles + _localEuler;
@@ -235,7 +230,6 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 anchoredPosition
         {
             get => new Vector2(_localPosition.x, _localPosition.y);

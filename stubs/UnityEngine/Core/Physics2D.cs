@@ -13,7 +13,7 @@ namespace UnityEngine
         public bool isTrigger;
         internal abstract Vector2 LocalSize { get; }
 
-        public Bounds bounds
+        internal Bounds bounds
         {
             get
             {

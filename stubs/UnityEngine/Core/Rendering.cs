@@ -33,7 +33,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => _props[name] = value;
         public void SetVector(int id, Vector4 value) => _props[N(id)] = value;
         public void SetVectorArray(int id, Vector4[] values) => _props[N(id)] = (Vector4[])values.Clone();
-        public void SetTexture(string name, Texture value) => _props[name] = value;
         public void SetTexture(int id, Texture value) => _props[N(id)] = value;
         public Texture GetTexture(int id) => Get<Texture>(N(id));
         public void SetTextureOffset(string name, Vector2 offset) => _props[name + "_ST"] = offset;
@@ -46,7 +45,6 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width, height;
         public TextureWrapMode wrapMode;
         public FilterMode filterMode;
         /// <summary>What was last drawn into this texture (Blit source, or read pixels), for whoever looks.</summary>
@@ -57,7 +55,7 @@ namespace UnityEngine
     {
         static Texture2D _black;
         Texture2D() { }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) { }
         public static Texture2D blackTexture => _black ??= new Texture2D(4, 4, TextureFormat.RGBA32, false) { name = "black" };
         public void ReadPixels(Rect source, int destX, int destY) => content = RenderTexture.active?.content;
         public void Apply() { }
@@ -67,10 +65,7 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public static RenderTexture active;
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.ARGB32)
-        {
-            this.width = width; this.height = height;
-        }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.ARGB32) { }
         public bool Create() => true;
         public void Release() { }
         public static RenderTexture GetTemporary(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.ARGB32) =>
@@ -115,7 +110,6 @@ namespace UnityEngine
     {
         public Material sharedMaterial;
         public int sortingOrder;
-        public bool enabled = true;
         /// <summary>As in Unity, reading material gives this renderer its own copy of the shared one.</summary>
         public Material material
         {

@@ -34,13 +34,12 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly bool[] _held = new bool[3], _wasHeld = new bool[3], _down = new bool[3], _up = new bool[3];
+        static readonly bool[] _held = new bool[3], _wasHeld = new bool[3], _down = new bool[3];
         static float _pendingScroll;
         public static Vector3 mousePosition { get; private set; }
         public static Vector2 mouseScrollDelta { get; private set; }
         public static bool GetMouseButton(int button) => _held[button];
         public static bool GetMouseButtonDown(int button) => _down[button];
-        public static bool GetMouseButtonUp(int button) => _up[button];
 
         // Host side: the Player and the tests move the mouse and press its buttons.
         public static void SetMousePosition(Vector3 screenPosition) => mousePosition = screenPosition;
@@ -49,14 +48,14 @@ namespace UnityEngine
 
         internal static void NextFrame()
         {
-            for (int i = 0; i < 3; i++) { _down[i] = _held[i] && !_wasHeld[i]; _up[i] = !_held[i] && _wasHeld[i]; _wasHeld[i] = _held[i]; }
+            for (int i = 0; i < 3; i++) { _down[i] = _held[i] && !_wasHeld[i]; _wasHeld[i] = _held[i]; }
             mouseScrollDelta = new Vector2(0, _pendingScroll);
             _pendingScroll = 0;
         }
 
         internal static void Reset()
         {
-            Array.Clear(_held); Array.Clear(_wasHeld); Array.Clear(_down); Array.Clear(_up);
+            Array.Clear(_held); Array.Clear(_wasHeld); Array.Clear(_down);
             _pendingScroll = 0; mouseScrollDelta = Vector2.zero; mousePosition = Vector3.zero;
         }
     }
@@ -150,8 +149,7 @@ namespace UnityEngine
             }
         }
 
-        public static string ToJson(object obj, bool prettyPrint = false) =>
-            JsonSerializer.Serialize(obj, obj.GetType(), new JsonSerializerOptions(Options) { WriteIndented = prettyPrint });
+        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), Options);
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, Options);
     }
 }

@@ -21,7 +21,7 @@ namespace UnityEngine
             var chain = new List<Type>();
             for (var t = type; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType) chain.Insert(0, t);
             f = chain.SelectMany(t => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                .Where(x => !x.IsInitOnly && !x.IsNotSerialized && !x.Name.Contains('<')
+                .Where(x => !x.IsInitOnly && !x.IsDefined(typeof(NonSerializedAttribute)) && !x.Name.Contains('<')
                             && (x.IsPublic || x.IsDefined(typeof(SerializeField)) || IsRef(x))
                             && (IsRef(x) || IsSerializable(x.FieldType)))
                 .ToArray();
@@ -36,7 +36,7 @@ namespace UnityEngine
             var e = ElementType(t);
             if (e != null) return ElementType(e) == null && IsSerializable(e);
             if (t.IsInterface || t.IsAbstract || typeof(Delegate).IsAssignableFrom(t)) return false;
-            return t.IsSerializable || t.IsDefined(typeof(SerializableAttribute), false);
+            return t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         internal static Type ElementType(Type t) =>
@@ -137,7 +137,7 @@ namespace UnityEngine
 
         static GameObject Build(GameObject src, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(src.name, true, src._transform is RectTransform) { layer = src.layer, tag = src.tag };
+            var go = new GameObject(src.name, true, src._transform is RectTransform) { layer = src.layer };
             go._activeSelf = src._activeSelf;
             map[src] = go;
             var st = src._transform;
@@ -145,7 +145,6 @@ namespace UnityEngine
             go._transform._localEuler = st._localEuler;
             go._transform._localScale = st._localScale;
             map[st] = go._transform;
-            if (st is RectTransform sr) ((RectTransform)go._transform).sizeDelta = sr.sizeDelta;
             foreach (var c in src._components)
             {
                 if (c is Transform || c._destroyed) continue;

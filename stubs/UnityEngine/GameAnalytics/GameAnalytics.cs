@@ -6,7 +6,7 @@ namespace GameAnalyticsSDK
 {
     public static class GameAnalytics
     {
-        public static void Initialize() => Debug.Log("[GameAnalytics] initialized");
+        public static void Initialize() { }
         public static void NewDesignEvent(string eventName) => Debug.Log($"[GameAnalytics] {eventName}");
         public static void NewDesignEvent(string eventName, float eventValue) =>
             Debug.Log($"[GameAnalytics] {eventName} {eventValue.ToString(CultureInfo.InvariantCulture)}");

@@ -77,7 +77,7 @@ namespace TMPEffects.Components
         void ShowNext()
         {
             char c = _plain[_shown++];
-            OnCharacterShown.Invoke(this, new CharData { info = new TMP_CharacterInfo { character = c, isVisible = !char.IsWhiteSpace(c) } });
+            OnCharacterShown.Invoke(this, new CharData { info = new TMP_CharacterInfo { isVisible = !char.IsWhiteSpace(c) } });
         }
 
         void Finish()

@@ -8,7 +8,6 @@ namespace TMPro
 
     public struct TMP_CharacterInfo
     {
-        public char character;
         public bool isVisible;
     }
 
@@ -16,7 +15,6 @@ namespace TMPro
     {
         [SerializeField] string m_text = "";
         public Color color = Color.white;
-        public float fontSize = 36f;
         internal event Action TextChanged;
 
         public string text

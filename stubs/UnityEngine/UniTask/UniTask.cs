@@ -39,7 +39,6 @@ namespace Cysharp.Threading.Tasks
             Waits.Add(delayTimeSpan.TotalSeconds, delayType, cancellationToken);
 
         /// <summary>Resumes on the next frame.</summary>
-        public static UniTask Yield() => Waits.Add(0, DelayType.DeltaTime, default);
         public static UniTask Yield(CancellationToken cancellationToken) => Waits.Add(0, DelayType.DeltaTime, cancellationToken);
         public static UniTask Yield(PlayerLoopTiming timing, CancellationToken cancellationToken = default) =>
             Waits.Add(0, DelayType.DeltaTime, cancellationToken);
@@ -94,7 +93,6 @@ namespace Cysharp.Threading.Tasks
     {
         /// <summary>Runs the task without awaiting it; a fault is logged, a cancellation is not.</summary>
         public static void Forget(this UniTask task) => Observe(task.Task);
-        public static void Forget<T>(this UniTask<T> task) => Observe(task.Task);
 
         static async void Observe(Task task)
         {
