@@ -105,13 +105,6 @@ namespace UnityEngine
     {
         internal static T Instantiate<T>(T original, Transform parent, bool worldPositionStays, (Vector3 pos, Quaternion rot)? at) where T : Object
         {
-            if (original is not GameObject && original is not Component)
-            {
-                var plain = (T)Serializer.New(original.GetType());
-                Serializer.CopyFields(original, plain, new Dictionary<Object, Object>());
-                plain.name = original.name;
-                return plain;
-            }
             var srcGo = original as GameObject ?? ((Component)(object)original).gameObject;
             var map = new Dictionary<Object, Object>();
             var root = Build(srcGo, map);
