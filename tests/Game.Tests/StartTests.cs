@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -19,6 +20,8 @@ public class StartTests
         Assert.Contains("game_save", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.All(typeof(R.Audio).GetFields(), f => Assert.NotNull(f.GetValue(null)));
+        var configs = typeof(CMS).Assembly.GetTypes().Where(t => t.Name.StartsWith("Config") && t.IsSubclassOf(typeof(EntityComponentDefinition)));
+        Assert.All(configs, t => Assert.NotNull(typeof(CMS).GetMethod("GetConfig").MakeGenericMethod(t).Invoke(null, null)));
         Assert.Empty(Play.Errors);
     }
 
