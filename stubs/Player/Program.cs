@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -104,7 +103,7 @@ static void Print(List<GameObject> objects, int depth)
         while (i + same < active.Count && active[i + same].name == go.name && active[i + same].transform.childCount == 0 && go.transform.childCount == 0) same++;
         var line = new string(' ', depth * 2) + go.name + (same > 1 ? $" x{same}" : "");
         var text = go.GetComponent<TMP_Text>();
-        if (text != null) line += $"  \"{Regex.Replace(text.text, "<[^>]*>", "").Replace("\n", "\\n")}\"";
+        if (text != null) line += $"  \"{TMPEffects.TextProcessing.RichText.Strip(text.text).Replace("\n", "\\n")}\"";
         var slider = go.GetComponent<Slider>();
         if (slider != null) line += $"  [{slider.value.ToString("0.00", CultureInfo.InvariantCulture)}]";
         Console.WriteLine(line);
