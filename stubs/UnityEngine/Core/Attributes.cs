@@ -28,7 +28,7 @@ namespace UnityEngine
     public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
 
     [Flags] public enum HideFlags { None = 0, DontSave = 52 }
-    public enum FindObjectsSortMode { None, InstanceID }
+    public enum FindObjectsSortMode { None }
     public enum CursorMode { Auto, ForceSoftware }
     public enum LogType { Error, Assert, Warning, Log, Exception }
 }
