@@ -1,5 +1,6 @@
 // Stand-in for the host part of Unity's player (DESIGN §4): starts the game as Unity would, runs simulated
-// frames and takes one command a line from standard input; end of input or Application.Quit ends it.
+// frames and takes one command a line from standard input; Application.Quit ends it, and end of input quits it
+// as a closed player window does.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,6 +29,8 @@ while (!PlayerLoop.QuitRequested && (line = Console.ReadLine()) != null)
             case "mouse": Mouse(arg); break;
             case "click" when arg == "": Press(); break;
             case "click": Pointer(arg, "enter", "click", "exit"); break;
+            case "press": Input.SetMouseButton(0, true); PlayerLoop.Frame(); break;
+            case "release": Input.SetMouseButton(0, false); PlayerLoop.Frame(); break;
             case "enter": Pointer(arg, "enter"); break;
             case "exit": Pointer(arg, "exit"); break;
             case "scroll": Input.Scroll(Num(arg)); PlayerLoop.Frame(); break;
@@ -38,6 +41,7 @@ while (!PlayerLoop.QuitRequested && (line = Console.ReadLine()) != null)
     }
     catch (Exception e) { Debug.LogException(e); }
 }
+if (!PlayerLoop.QuitRequested) { Application.Quit(); PlayerLoop.Frame(); }
 return 0;
 
 static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);

@@ -32,6 +32,29 @@ public class MetaTests
     }
 
     [Fact]
+    public void HoldingTheButtonDragsTheTreeByTheSensitivityUpToTheClamp()
+    {
+        Play.Meta();
+        var graph = GameObject.Find("Tree/Graph").transform;
+        var start = graph.localPosition;
+        Play.Mouse(Vector3.zero);
+        Input.SetMouseButton(0, true);
+        PlayerLoop.Frame();
+        Play.Mouse(new Vector3(4, 2, 0));
+        PlayerLoop.Frame();
+        Assert.Equal(start.x + 0.04f, graph.localPosition.x, 3);
+        Assert.Equal(start.y + 0.02f, graph.localPosition.y, 3);
+
+        Play.Mouse(new Vector3(2000, 0, 0));
+        PlayerLoop.Frame();
+        Input.SetMouseButton(0, false);
+        PlayerLoop.Frame();
+        Play.Mouse(Vector3.zero);
+        PlayerLoop.Frame();
+        Assert.Equal(5f, graph.localPosition.x, 3);
+    }
+
+    [Fact]
     public void TooltipShowsCurrentToNextAndOnlyCurrentAtMax()
     {
         Play.Meta();

@@ -13,7 +13,7 @@ using Xunit;
 public class SaveAndBotTests
 {
     [Fact]
-    public void RestartRestoresSoulsLevelLoreAndTree_AndResetToDefaultClearsThem()
+    public void QuitSavesAndRestartRestoresSoulsLevelLoreAndTree_AndResetToDefaultClearsThem()
     {
         Play.Meta();
         var dir = Environment.GetEnvironmentVariable("UNITY_DATA_DIR");
@@ -21,7 +21,8 @@ public class SaveAndBotTests
         Play.Click("Tree/Graph/damage");
         G.GameState.metaData.currentLevel = 2;
         G.GameState.Lore.NextState();
-        G.GameDataService.Save();
+        Application.Quit();
+        PlayerLoop.Frame();
 
         Play.Boot(dir);
         Assert.True(G.GameDataService.HasValidSave);
