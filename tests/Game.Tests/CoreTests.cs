@@ -44,6 +44,40 @@ public class CoreTests
     }
 
     [Fact]
+    public void TheRadiusUpgradeWidensWhatTheRayBurns()
+    {
+        Assert.False(BurnsACatBesideTheRay(upgraded: false));
+        Assert.True(BurnsACatBesideTheRay(upgraded: true));
+        Assert.Empty(Play.Errors);
+    }
+
+    /// <summary>Holds a cat 0.9 to the right of a resting ray for a second: is it hurt?</summary>
+    static bool BurnsACatBesideTheRay(bool upgraded)
+    {
+        Play.Meta();
+        if (upgraded)
+        {
+            G.GameState.metaData.souls = 100;
+            Play.Click("Tree/Graph/damage");
+            Play.Click("Tree/Graph/speed");
+            Play.Click("Tree/Graph/radius");
+            Assert.Equal(5, G.GameState.stats.startRadius);
+        }
+        Play.Click("UI/Play");
+        Play.Seconds(5f);
+        var ray = G.Main.DeadRay.transform.position;
+        Play.Mouse(ray);
+        var cat = Cats()[0];
+        float hp = cat.State.currentHP;
+        for (int i = 0; i < 60 && cat != null; i++)
+        {
+            cat.transform.position = new Vector3(ray.x + 0.9f, ray.y, cat.transform.position.z);
+            PlayerLoop.Frame();
+        }
+        return cat == null || cat.State.currentHP < hp;
+    }
+
+    [Fact]
     public void FullClearRaisesTheLevelAndPlaysTheLoreSceneOfItsState()
     {
         Play.Meta();

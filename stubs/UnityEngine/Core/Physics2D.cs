@@ -1,5 +1,6 @@
-// Stand-in for Unity's 2D physics: Box/Circle/Capsule/Polygon colliders with world bounds in XY, and the
-// per-frame trigger check that raises OnTriggerEnter2D/OnTriggerExit2D once per start and end of overlap.
+// Stand-in for Unity's 2D physics: Box/Circle/Capsule/Polygon colliders with world bounds in XY, Rigidbody2D as
+// the object a collider is attached to, and the per-frame trigger check that raises OnTriggerEnter2D/Exit2D
+// once per start and end of overlap.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -60,6 +61,8 @@ namespace UnityEngine
             : new Vector2((points.Max(p => p.x) + points.Min(p => p.x)) / 2, (points.Max(p => p.y) + points.Min(p => p.y)) / 2);
     }
 
+    public class Rigidbody2D : Component { }
+
     internal static class Triggers
     {
         static readonly HashSet<(GameObject, Collider2D)> _touching = new HashSet<(GameObject, Collider2D)>();
@@ -73,20 +76,29 @@ namespace UnityEngine
             return b;
         }
 
+        /// <summary>The object a collider's messages go to: that of the nearest Rigidbody2D in its parents, or its own.</summary>
+        static GameObject Owner(Collider2D c)
+        {
+            for (var t = c.transform; t != null; t = t.parent)
+                if (t.GetComponent<Rigidbody2D>() != null) return t.gameObject;
+            return c.gameObject;
+        }
+
         internal static void Check()
         {
             var colliders = World.FindAll<Collider2D>().Where(c => c.enabled).ToList();
-            var listeners = colliders.Select(c => c.gameObject).Distinct()
+            var owners = colliders.ToDictionary(c => c, Owner);
+            var listeners = owners.Values.Distinct()
                 .Where(g => g._components.OfType<MonoBehaviour>().Any(m => World.HasMessage(m, "OnTriggerEnter2D") || World.HasMessage(m, "OnTriggerExit2D")))
                 .ToList();
             var now = new HashSet<(GameObject, Collider2D)>();
             foreach (var l in listeners)
             {
-                var own = colliders.Where(c => c.gameObject == l).ToList();
+                var own = colliders.Where(c => owners[c] == l).ToList();
                 var ownBounds = own.Select(WorldBounds).ToList();
                 foreach (var other in colliders)
                 {
-                    if (other.gameObject == l || (!other.isTrigger && own.All(o => !o.isTrigger))) continue;
+                    if (owners[other] == l || (!other.isTrigger && own.All(o => !o.isTrigger))) continue;
                     var ob = WorldBounds(other);
                     if (ownBounds.Any(b => b.Intersects(ob))) now.Add((l, other));
                 }
