@@ -38,6 +38,6 @@ public class CatmanVisualFader
     }
 
     public void Dispose() {
-        _materialTween?.Kill();
+        _materialTween.Kill();
     }
 }

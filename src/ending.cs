@@ -27,6 +27,7 @@ public class Ending : MonoBehaviour
         
         endText.text = "Вы потратили на прохождение: " + timeInStr;
         
+        G.GAO.PushEndEvents();
         // Start does not wait for the sequence. Forget lets it run on without blocking.
         End().Forget();
     }

@@ -100,7 +100,7 @@ public class CoreTests
     }
 
     [Fact]
-    public void AfterTheBossMetaLeadsToTheEndSceneAndItsDialogue()
+    public void AfterTheBossMetaLeadsToTheEndSceneItsAnalyticsAndItsDialogue()
     {
         Play.Boot();
         G.GameState.Lore.State = LoreState.BossDefeated;
@@ -108,6 +108,8 @@ public class CoreTests
         Play.Seconds(2f);
         Assert.Equal("End", SceneManager.GetActiveScene().name);
         Assert.StartsWith("Вы потратили на прохождение: 0 минут", Play.Text("Ending/Panel/Text"));
+        Assert.Single(Play.Log, l => l.StartsWith("[GameAnalytics] Funnel:GotEnding "));
+        Assert.Single(Play.Log, l => l == "[GameAnalytics] MyIdeas:EndResults:TotalPrestigeCount 0");
 
         Play.Seconds(5f);
         Assert.EndsWith(G.LocSystem.Get("DialogueEnd_0"), Play.Text("Services/DialogueCanvas(Clone)/Panel/Label"));

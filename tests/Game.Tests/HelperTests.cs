@@ -62,12 +62,15 @@ public class HelperTests
     public void RandomPoolRollsByWeight()
     {
         var pool = new RandomPool<string> { Pool = new List<RandomPool<string>.WeightedEntity>() };
-        pool.AddItem(0, "never");
-        pool.AddItem(3, "always");
-        Assert.All(Enumerable.Range(0, 50).Select(_ => pool.Roll()), r => Assert.Equal("always", r));
-        pool.PlusItemWeight("never", 2);
-        Assert.Equal(2, pool.GetCurrentWeight("never"));
-        Assert.Equal(5, pool.GetCurrentAllWeights());
+        pool.AddItem(1, "rare");
+        pool.AddItem(3, "common");
+        Random.InitState(5);
+        var rolls = Enumerable.Range(0, 4000).Select(_ => pool.Roll()).ToList();
+        Assert.InRange(rolls.Count(r => r == "rare"), 800, 1200);
+        Assert.InRange(rolls.Count(r => r == "common"), 2800, 3200);
+        pool.PlusItemWeight("rare", 2);
+        Assert.Equal(3, pool.GetCurrentWeight("rare"));
+        Assert.Equal(6, pool.GetCurrentAllWeights());
     }
 
     [Fact]
@@ -145,11 +148,14 @@ public class HelperTests
     }
 
     [Fact]
-    public void GroundPreviewRebuildsTheSameGrassFromTheSameSeed()
+    public void GroundPreviewMakesTheGrassAndTheSameGrassFromTheSameSeed()
     {
         Core();
         var ground = Object.FindFirstObjectByType<GroundGenerator>();
         ground.masterSeed = 7;
+        foreach (var tuft in ground.GetComponentsInChildren<GrassTuft>()) Object.Destroy(tuft.gameObject);
+        PlayerLoop.Frame();
+        Assert.Empty(ground.GetComponentsInChildren<GrassTuft>());
         List<Vector3> Grass()
         {
             ground.GeneratePreview();

@@ -64,10 +64,10 @@ namespace DG.Tweening
         {
             finished = true;
             onComplete?.Invoke();
-            Kill();
+            KillTween();
         }
 
-        public void Kill(bool complete = false)
+        internal void KillTween(bool complete = false)
         {
             if (killed) return;
             if (complete && !finished)
@@ -151,7 +151,7 @@ namespace DG.Tweening
             foreach (var t in _tweens.ToList())
             {
                 if (t.inSequence || t.killed) { _tweens.Remove(t); continue; }
-                if (t.link is not null && t.link == null) { t.Kill(); continue; }
+                if (t.link is not null && t.link == null) { t.KillTween(); continue; }
                 t.Advance(t.unscaled ? Time.unscaledDeltaTime : Time.deltaTime);
             }
         }
@@ -178,9 +178,15 @@ namespace DG.Tweening
         public static int Kill(object targetOrId, bool complete = false)
         {
             var hit = _tweens.Where(t => !t.killed && ReferenceEquals(t.target, targetOrId)).ToList();
-            foreach (var t in hit) t.Kill(complete);
+            foreach (var t in hit) t.KillTween(complete);
             return hit.Count;
         }
+    }
+
+    public static class TweenExtensions
+    {
+        /// <summary>As in DOTween, an extension: a null tween returns at once.</summary>
+        public static void Kill(this Tween t, bool complete = false) => t?.KillTween(complete);
     }
 
     public static class TweenSettingsExtensions
