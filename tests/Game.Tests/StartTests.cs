@@ -20,7 +20,8 @@ public class StartTests
         Assert.Contains("game_save", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.All(typeof(R.Audio).GetFields(), f => Assert.NotNull(f.GetValue(null)));
-        var configs = typeof(CMS).Assembly.GetTypes().Where(t => t.Name.StartsWith("Config") && t.IsSubclassOf(typeof(EntityComponentDefinition)));
+        // ConfigLanguage is read by nothing, so it has no entry.
+        var configs = typeof(CMS).Assembly.GetTypes().Where(t => t.Name.StartsWith("Config") && t.IsSubclassOf(typeof(EntityComponentDefinition)) && t != typeof(ConfigLanguage));
         Assert.All(configs, t => Assert.NotNull(typeof(CMS).GetMethod("GetConfig").MakeGenericMethod(t).Invoke(null, null)));
         Assert.Empty(Play.Errors);
     }

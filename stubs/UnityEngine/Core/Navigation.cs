@@ -1,5 +1,5 @@
 // Stand-in for Unity's navigation (UnityEngine.AI) and NavMeshPlus' NavMeshSurface: one shared 2D navmesh in the
-// XY plane, baked from the non-trigger Box and Polygon colliders under each surface.
+// XY plane, baked from the non-trigger Box colliders under each surface.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -80,15 +80,10 @@ namespace NavMeshPlus.Components
         public void BuildNavMesh()
         {
             var tris = new List<Vector3>();
-            foreach (var c in GetComponentsInChildren<Collider2D>().Where(c => !c.isTrigger && c.enabled))
+            foreach (var box in GetComponentsInChildren<BoxCollider2D>().Where(c => !c.isTrigger && c.enabled))
             {
-                if (c is BoxCollider2D box)
-                {
-                    Vector3 P(float x, float y) => c.transform.TransformPoint(box.offset + new Vector2(x * box.size.x, y * box.size.y) * 0.5f);
-                    tris.AddRange(new[] { P(-1, -1), P(1, -1), P(1, 1), P(-1, -1), P(1, 1), P(-1, 1) });
-                }
-                else if (c is PolygonCollider2D poly)
-                    tris.AddRange(EarClip(poly.points.Select(p => c.transform.TransformPoint(p + poly.offset)).ToList()));
+                Vector3 P(float x, float y) => box.transform.TransformPoint(box.offset + new Vector2(x * box.size.x, y * box.size.y) * 0.5f);
+                tris.AddRange(new[] { P(-1, -1), P(1, -1), P(1, 1), P(-1, -1), P(1, 1), P(-1, 1) });
             }
             NavMesh.Set(this, tris);
         }
@@ -96,32 +91,5 @@ namespace NavMeshPlus.Components
         public void RemoveData() => NavMesh.Remove(this);
 
         void OnDestroy() => RemoveData();
-
-        static IEnumerable<Vector3> EarClip(List<Vector3> poly)
-        {
-            float area = 0;
-            for (int i = 0; i < poly.Count; i++) { var a = poly[i]; var b = poly[(i + 1) % poly.Count]; area += a.x * b.y - b.x * a.y; }
-            if (area < 0) poly.Reverse();
-            var result = new List<Vector3>();
-            int guard = poly.Count * poly.Count;
-            while (poly.Count > 3 && guard-- > 0)
-                for (int i = 0; i < poly.Count; i++)
-                {
-                    Vector3 a = poly[(i + poly.Count - 1) % poly.Count], b = poly[i], c = poly[(i + 1) % poly.Count];
-                    if ((b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x) <= 0) continue;
-                    if (poly.Any(p => p != a && p != b && p != c && Inside(p, a, b, c))) continue;
-                    result.AddRange(new[] { a, b, c });
-                    poly.RemoveAt(i);
-                    break;
-                }
-            if (poly.Count == 3) result.AddRange(poly);
-            return result;
-        }
-
-        static bool Inside(Vector3 p, Vector3 a, Vector3 b, Vector3 c)
-        {
-            float S(Vector3 u, Vector3 v, Vector3 w) => (v.x - u.x) * (w.y - u.y) - (v.y - u.y) * (w.x - u.x);
-            return S(a, b, p) >= 0 && S(b, c, p) >= 0 && S(c, a, p) >= 0;
-        }
     }
 }

@@ -21,12 +21,10 @@ namespace UnityEngine
         static bool IsNull(Object o) => o is null || o._destroyed;
         public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object o) => o is Object u ? this == u : o is null && IsNull(this);
         public override int GetHashCode() => _id;
         public override string ToString() => name;
 
-        public static T Instantiate<T>(T original) where T : Object => Copier.Instantiate(original, null, false, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Copier.Instantiate(original, parent, false, null);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
             Copier.Instantiate(original, parent, worldPositionStays, null);
@@ -52,7 +50,6 @@ namespace UnityEngine
         internal bool _isAsset;
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, false) { World.AddRoot(this); }
         public GameObject(string name, params Type[] components) : this(name)
         {
@@ -120,7 +117,6 @@ namespace UnityEngine
         public override string name { get => _go != null ? _go.name : base.name; set { if (_go != null) _go.name = value; else base.name = value; } }
 
         public T GetComponent<T>() => _go.GetComponent<T>();
-        public Component GetComponent(Type type) => _go.GetComponent(type);
         public bool TryGetComponent<T>(out T component) => _go.TryGetComponent(out component);
         public T[] GetComponents<T>() => _go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
@@ -165,7 +161,7 @@ namespace UnityEngine
         internal int Frame;
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> _children = new List<Transform>();
@@ -207,7 +203,6 @@ namespace UnityEngine
             list.Add(_parent != null ? this : _go);
         }
 
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             Vector3 wp = position, ws = lossyScale, we = eulerAngles;
@@ -225,7 +220,6 @@ namespace UnityEngine
             World.ActivationChanged(_go, was);
         }
 
-        public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
     }
 
     public sealed class RectTransform : Transform

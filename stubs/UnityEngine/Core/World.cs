@@ -324,8 +324,6 @@ namespace UnityEngine
             for (int i = 0; i < frames && !QuitRequested; i++) World.Frame();
         }
         public static bool QuitRequested => Application._quitRequested;
-        /// <summary>Enters play mode anew: every object destroyed, time and input back to zero.</summary>
-        public static void Reset() => World.Reset();
         /// <summary>Resets, then calls the game's [RuntimeInitializeOnLoadMethod] methods, as Unity does at start.</summary>
         public static void Boot(Assembly game)
         {

@@ -11,7 +11,7 @@ using UnityEngine;
 namespace Cysharp.Threading.Tasks
 {
     public enum PlayerLoopTiming { Update }
-    public enum DelayType { DeltaTime, UnscaledDeltaTime, Realtime }
+    public enum DelayType { DeltaTime, UnscaledDeltaTime }
 
     [AsyncMethodBuilder(typeof(AsyncUniTaskMethodBuilder))]
     public readonly struct UniTask
