@@ -29,6 +29,6 @@ namespace UnityEngine
 
     [Flags] public enum HideFlags { None = 0, DontSave = 52 }
     public enum FindObjectsSortMode { None }
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorMode { ForceSoftware = 1 }
     public enum LogType { Error, Assert, Warning, Log, Exception }
 }

@@ -150,7 +150,7 @@ namespace UnityEngine
         public void Stop() => isPlaying = false;
     }
 
-    public enum TransparencySortMode { Default, Perspective, Orthographic, CustomAxis }
+    public enum TransparencySortMode { Default, CustomAxis = 3 }
 
     public class Camera : Behaviour
     {
@@ -228,7 +228,7 @@ namespace UnityEngine.Rendering.Universal
 {
     public class Light2D : Behaviour
     {
-        public enum LightType { Parametric, Freeform, Sprite, Point, Global }
+        public enum LightType { Parametric, Global = 4 }
         public LightType lightType;
         public float intensity = 1f;
         public Color color = Color.white;
