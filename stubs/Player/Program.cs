@@ -27,10 +27,10 @@ while (!PlayerLoop.QuitRequested && (line = Console.ReadLine()) != null)
         {
             case "wait": PlayerLoop.Run(Num(arg)); break;
             case "mouse": Mouse(arg); break;
-            case "click" when arg == "": Press(); break;
+            case "click" when arg == "": Button(true); Button(false); break;
             case "click": Pointer(arg, "enter", "click", "exit"); break;
-            case "press": Input.SetMouseButton(0, true); PlayerLoop.Frame(); break;
-            case "release": Input.SetMouseButton(0, false); PlayerLoop.Frame(); break;
+            case "press": Button(true); break;
+            case "release": Button(false); break;
             case "enter": Pointer(arg, "enter"); break;
             case "exit": Pointer(arg, "exit"); break;
             case "scroll": Input.Scroll(Num(arg)); PlayerLoop.Frame(); break;
@@ -55,11 +55,9 @@ static void Mouse(string arg)
     PlayerLoop.Frame();
 }
 
-static void Press()
+static void Button(bool down)
 {
-    Input.SetMouseButton(0, true);
-    PlayerLoop.Frame();
-    Input.SetMouseButton(0, false);
+    Input.SetMouseButton(0, down);
     PlayerLoop.Frame();
 }
 

@@ -219,7 +219,6 @@ namespace UnityEngine
             }
             World.ActivationChanged(_go, was);
         }
-
     }
 
     public sealed class RectTransform : Transform
