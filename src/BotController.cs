@@ -39,10 +39,10 @@ public class BotController : MonoBehaviour
 
     private void StartBot()
     {
-        // timerToGoUpgrade is created only when a bot starts; until then Update skips it.
+        // timerToGoUpgrade is created only when a bot starts; until then Update skips it. The run
+        // goes on until timerToEnd finishes, and Update then enters ExitGameState.
         timerToGoUpgrade = new Timer(20);
         state = BotState.running;
-        FSM.SetState(new ExitGameState());
     }
 
     private void HandleCommand(BotCommand cmd)

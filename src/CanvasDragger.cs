@@ -45,8 +45,8 @@ public class CanvasDragger : MonoBehaviour
         
         for (int i = 0; i < _lineRenderers.Length; i++)
         {
-            // Only startWidth is stored, and both ends are later set from it.
-            _originalLineWidths[i] = _lineRenderers[i].startWidth;
+            // Only startWidth is stored, per unit of scale, and both ends are later set from it.
+            _originalLineWidths[i] = _lineRenderers[i].startWidth / transform.localScale.x;
         }
     }
 

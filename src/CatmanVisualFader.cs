@@ -39,5 +39,7 @@ public class CatmanVisualFader
 
     public void Dispose() {
         _materialTween.Kill();
+        // The runtime copy made in Init is released with the cat.
+        Object.Destroy(baseMat);
     }
 }

@@ -7,6 +7,7 @@ using UnityEngine;
 public class CursorManager : MonoBehaviour, IService, IOnSceneLoaded
 {
     bool trigger;
+    Texture2D _cursorTexture;
 
     public void Init()
     {
@@ -44,12 +45,16 @@ public class CursorManager : MonoBehaviour, IService, IOnSceneLoaded
         var customCursor = type.GetTexture();
         // ForceSoftware is used so the 64-pixel resized texture is drawn as-is, whatever the
         // hardware cursor size limits are.
-        Cursor.SetCursor(ResizeCursor(customCursor, 64), type.GetDelta(), CursorMode.ForceSoftware);
+        var resized = ResizeCursor(customCursor, 64);
+        Cursor.SetCursor(resized, type.GetDelta(), CursorMode.ForceSoftware);
+        // The texture it replaces is no longer shown, so it is released.
+        if (_cursorTexture != null) Destroy(_cursorTexture);
+        _cursorTexture = resized;
     }
 
     /// <summary>
     /// The texture is scaled by blitting it into a temporary square render texture and reading it
-    /// back. Each call allocates a new Texture2D.
+    /// back. Each call allocates a new Texture2D, which SetCursor destroys once it is replaced.
     /// </summary>
     Texture2D ResizeCursor(Texture2D source, int newWidth)
     {

@@ -183,6 +183,7 @@ public class DialogueSystem : MonoBehaviour
             // A per-dialogue value of zero or less falls back to the inspector setting.
             _currentSoundEvery = data.soundEveryNLetters > 0 ? data.soundEveryNLetters : soundEveryNLetters;
 
+            _isOpen = true;
             await Show(ct);
 
             // If EnumerateLines yields nothing, the panel still shows and then hides.
@@ -195,6 +196,7 @@ public class DialogueSystem : MonoBehaviour
                 await WaitForClick(ct);
             }
 
+            _isOpen = false;
             await Hide(ct);
         }
         catch (System.OperationCanceledException)

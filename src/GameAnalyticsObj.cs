@@ -12,7 +12,7 @@ public class GameAnalyticsObj : MonoBehaviour, IService
 
     public void Init()
     {
-        gameObject.AddComponent<GameAnalyticsObj>();
+        gameObject.AddComponent<GameAnalytics>();
         gameObject.AddComponent<GA_SpecialEvents>();
 
         GameAnalytics.Initialize();

@@ -10,6 +10,7 @@ public class GameDataService : MonoBehaviour, IService
     // === Ключи для сохранений ===
     private const string SAVE_KEY = "game_save";
     private const string META_KEY = "save_meta";
+    private const string UNREAD_SAVE_KEY = "game_save_unread";
     private const int CURRENT_SAVE_VERSION = 1;
 
     /// <summary>
@@ -66,8 +67,12 @@ public class GameDataService : MonoBehaviour, IService
                 UnityEngine.Debug.Log($"Game loaded. Save time: {_metadata.lastSaveTime}");
                 OnSaveLoaded?.Invoke();
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                // The save that failed to apply is logged and kept under its own key, since the
+                // new game is saved over it.
+                UnityEngine.Debug.LogException(e);
+                PlayerPrefs.SetString(UNREAD_SAVE_KEY, PlayerPrefs.GetString(SAVE_KEY));
                 CreateNewGame();
             }
         }

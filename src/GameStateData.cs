@@ -145,8 +145,10 @@ public class GameStateTime
 
     public void LoadData()
     {
+        // The clock offset restarts at this session's time, and the saved totals become the
+        // offsets that the timers add to the live clock.
+        deltaWhenStarted = -Time.time;
         timeWhenStartedRun = 0;
-        // The saved totals become the offsets that the timers add to the live clock.
         timeFromSaveBetweenRun = SAVEONLY_betweenRun;
         timeFromSaveBetweenAll = SAVEONLY_betweenAll;
     }

@@ -54,7 +54,8 @@ public class GenericTooltip : MonoBehaviour
         
         await UniTask.Delay(500);
         
-        Destroy(gameObject);
+        // An Open during the shrink or the delay keeps the tooltip.
+        if (!isOpen) Destroy(gameObject);
     }
     
     private void CancelCurrentAnimation()
@@ -70,7 +71,7 @@ public class GenericTooltip : MonoBehaviour
     
     private async UniTask AnimateScaleAsync(Vector3 targetScale)
     {
-        currentSequence = DOTween.Sequence();
+        var sequence = currentSequence = DOTween.Sequence();
         
         currentSequence.Append(
             rectTransform.DOScale(targetScale, animationDuration)
@@ -92,6 +93,7 @@ public class GenericTooltip : MonoBehaviour
         currentSequence.SetRecyclable(true);
 
         await currentSequence.AsyncWaitForCompletion().AsUniTask();
-        currentSequence = null;
+        // A sequence started since then stays cancellable.
+        if (currentSequence == sequence) currentSequence = null;
     }
 }

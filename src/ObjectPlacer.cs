@@ -192,16 +192,21 @@ public class ObjectPlacer : MonoBehaviour
 
         // Счётчики по tier из входного списка.
         var byTier = new Dictionary<int, int>();
+        var untiered = new List<CatmanCount>();
         foreach (var c in catmanList)
         {
-            // Every entry in the input must carry CatmanData, or Get fails here.
+            // Empty slots are dropped, as the spawn loop skips them. Every other entry must carry
+            // CatmanData, or Get fails here.
+            if (c == null || c.GetEntity() == null) continue;
             int t = c.GetEntity().Get<CatmanData>().tier;
+            // A cat without a tier is not converted and keeps its own entry.
+            if (!catsByTier.ContainsKey(t)) { untiered.Add(c); continue; }
             if (!byTier.ContainsKey(t)) byTier[t] = 0;
             byTier[t] += c.count;
         }
 
-        // Идём по tier снизу вверх, чтобы переносимые наверх не пересчитывались повторно.
-        foreach (int tier in catsByTier.Keys.OrderBy(x => x).ToList())
+        // Идём по tier сверху вниз, чтобы переносимые наверх не пересчитывались повторно.
+        foreach (int tier in catsByTier.Keys.OrderByDescending(x => x).ToList())
         {
             if (!byTier.TryGetValue(tier, out var have) || have <= 0) continue;
             var entity = catsByTier[tier];
@@ -234,6 +239,7 @@ public class ObjectPlacer : MonoBehaviour
         // Выдаём обратно только tier'ы с положительным count, по возрастанию.
         return byTier.Where(x => x.Value > 0)
             .Select(x => new CatmanCount { catmanDataEntity = catsByTier[x.Key], count = x.Value })
+            .Concat(untiered)
             .OrderBy(x => x.GetEntity().Get<CatmanData>().tier)
             .ToList();
     }

@@ -109,6 +109,7 @@ public class RuleTests
         Play.Seconds(1f);
         var stats = G.GameState.stats;
         stats.dictCatmanIdConvertToNextType[Kitten] = 0.5f;
+        stats.dictCatmanIdConvertToNextType[Cat] = 0.5f;
         stats.dictCatmanIdConvertToNextType[End] = 1f;
         stats.hatterCountToSpawn = 2;
         var cats = Placed(0);
@@ -117,7 +118,12 @@ public class RuleTests
         Assert.Equal(2, cats.Count(c => c.State.isHatter));
 
         stats.hatterCountToSpawn = 100;
-        cats = Placed(4);
+        var level = CMS.GetConfig<ConfigLevelsSetup>().levelsData[4].CatmansHere;
+        var end = CMS.Get<CMSEntity>(End).Get<CatmanData>();
+        level.Add(null);
+        end.tier = 100;
+        try { cats = Placed(4); }
+        finally { level.Remove(null); end.tier = 99; }
         Assert.Equal(9, cats.Length);
         Assert.Single(cats, c => c.State._startConfig.id == End && !c.State.isHatter);
         Assert.Equal(8, cats.Count(c => c.State.isHatter));
@@ -162,6 +168,22 @@ public class RuleTests
         Empty().Forget();
         Play.Seconds(0.1f);
         Assert.True(done);
+
+        G.DialogueService.System.PlayDialogue("CMS/DialogueSystem/Dialogue2FirstLose");
+        for (int i = 0; i < 2; i++) { Play.Seconds(2f); Play.Press(); }
+        Play.Seconds(1f);
+        G.DialogueService.System.PlayLinesAsync(dialogue, 0, 0).Forget();
+        Play.Seconds(1f);
+        var canvas = GameObject.Find("Services/DialogueCanvas(Clone)").GetComponent<CanvasGroup>();
+        Assert.Equal(1f, canvas.alpha);
+
+        G.DialogueService.System.CloseAsync().Forget();
+        Play.Seconds(1f);
+        G.DialogueService.System.PlayDialogue("CMS/DialogueSystem/Dialogue2FirstLose");
+        Play.Seconds(1f);
+        G.DialogueService.System.CloseAsync().Forget();
+        Play.Seconds(1f);
+        Assert.Equal(0f, canvas.alpha);
     }
 
     [Fact]

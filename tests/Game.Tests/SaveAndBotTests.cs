@@ -41,7 +41,16 @@ public class SaveAndBotTests
         Assert.Equal(0, G.GameState.metaData.currentLevel);
         Assert.Equal(LoreState.StartTalk, G.GameState.Lore.State);
         Assert.Empty(G.GameState.metaData.metaTreeData);
+        Assert.InRange(G.GameState.timeState.GetTimeInGame(), 0f, 1f);
         Assert.Empty(Play.Errors);
+
+        const string unreadable = "{\"metaData\":{\"souls\":5}}";
+        PlayerPrefs.SetString("game_save", unreadable);
+        PlayerPrefs.Save();
+        Play.Boot(dir);
+        Assert.Contains(Play.Errors, e => e.Contains("NullReferenceException"));
+        Assert.Equal(unreadable, PlayerPrefs.GetString("game_save_unread"));
+        Assert.Equal(0, G.GameState.metaData.souls);
     }
 
     [Fact]
@@ -68,16 +77,23 @@ public class SaveAndBotTests
 
         Environment.SetEnvironmentVariable("QAHIVE_PIPE", pipe);
         string dir;
+        float started = float.NaN;
         try
         {
             dir = Play.Boot();
-            for (int i = 0; i < 400 && !PlayerLoop.QuitRequested; i++) { PlayerLoop.Frame(); Thread.Sleep(5); }
+            for (int i = 0; i < 400 && !PlayerLoop.QuitRequested; i++)
+            {
+                PlayerLoop.Frame();
+                if (float.IsNaN(started) && G.BotBridge.Bot.state == BotState.running) started = Time.time;
+                Thread.Sleep(5);
+            }
         }
         finally { Environment.SetEnvironmentVariable("QAHIVE_PIPE", null); }
 
         Assert.True(host.Wait(5000));
         Assert.Equal(new[] { "GameStarted", "RunStarted", "GameFinished" }, events);
         Assert.True(PlayerLoop.QuitRequested);
+        Assert.InRange(Time.time - started, 5f, 5.5f);
         Assert.Equal(10, Time.timeScale);
         Assert.False(Directory.Exists(dir));
         Assert.Empty(Play.Errors);

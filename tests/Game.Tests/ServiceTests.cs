@@ -43,11 +43,13 @@ public class ServiceTests
         Input.SetMouseButton(0, true);
         PlayerLoop.Frame();
         Assert.Same(config.clickIt, Cursor.current.content);
+        var pressed = Cursor.current;
         Play.Mouse(new Vector3(2, 1, 0));
         PlayerLoop.Frame();
         Input.SetMouseButton(0, false);
         PlayerLoop.Frame();
         Assert.Same(config.justPoint, Cursor.current.content);
+        Assert.True(pressed == null);
         Assert.Equal(0.02f, graph.localPosition.x - start.x, 3);
         Assert.Equal(0.01f, graph.localPosition.y - start.y, 3);
 

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace GameAnalyticsSDK
 {
-    public static class GameAnalytics
+    public class GameAnalytics : MonoBehaviour
     {
         public static void Initialize() { }
         public static void NewDesignEvent(string eventName) => Debug.Log($"[GameAnalytics] {eventName}");
