@@ -162,15 +162,15 @@ public class Catman : MonoBehaviour
         Vector3 next = Vector3.MoveTowards(cat, targetPos, speed * dt);
 
         // Растягиваем XY смещения по осям вдоль/поперёк сжатия, чтобы движение выглядело корректно в сплюснутой перспективе.
-        Vector3 compenated = cat + G.GameState.perspective.SquashMove(next - cat);
+        Vector3 compensated = cat + G.GameState.perspective.SquashMove(next - cat);
 
         // Не даём упереться в стену: проекция на ближайшую точку navmesh.
-        if (UnityEngine.AI.NavMesh.SamplePosition(compenated, out UnityEngine.AI.NavMeshHit hit, 0.5f, ~0))
-            compenated = hit.position;
+        if (UnityEngine.AI.NavMesh.SamplePosition(compensated, out UnityEngine.AI.NavMeshHit hit, 0.5f, ~0))
+            compensated = hit.position;
 
         // SamplePosition may return a different z, so depth is restored after the snap.
-        compenated.z = cat.z;
-        transform.position = compenated;
+        compensated.z = cat.z;
+        transform.position = compensated;
     }
 
     private static float LaserDistSqr(Vector3 a, Vector3 b) {

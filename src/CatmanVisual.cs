@@ -89,9 +89,9 @@ public class CatmanVisual: MonoBehaviour
     {
         // The popup number has to match what KillMe credited: the special reward for hatters, the
         // soul count otherwise.
-        int cn = _catman.State.isHatter ? _catman.State.specialReward : G.GameState.stats.dictCatmanIdToSoulCount[_config.id];
-        NumberColorData c = CMS.GetConfig<ConfigNumberColoring>().GetRewardNumberColor(cn);
-        textHolder.CreateTextPopup($"+{cn}<sprite=0>", c.color, c.scale, 1,1, 50).Forget();
+        int reward = _catman.State.isHatter ? _catman.State.specialReward : G.GameState.stats.dictCatmanIdToSoulCount[_config.id];
+        NumberColorData c = CMS.GetConfig<ConfigNumberColoring>().GetRewardNumberColor(reward);
+        textHolder.CreateTextPopup($"+{reward}<sprite=0>", c.color, c.scale, 1,1, 50).Forget();
             
         Instantiate(ghost, this.transform.position, Unity.Mathematics.quaternion.identity);
         if (isEnder)

@@ -335,7 +335,7 @@ public class DialogueSystem : MonoBehaviour
         FinalPunchIcon();
     }
 
-    private void OnCharacterShown(TMPWriter writter, CharData charData)
+    private void OnCharacterShown(TMPWriter writer, CharData charData)
     {
         if (_muteCharFx) return;
         // Invisible characters such as spaces are not counted.

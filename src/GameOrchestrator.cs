@@ -92,11 +92,11 @@ public class GameOrchestrator : MonoBehaviour, IService
                 }
                 else
                 {
-                    FourTextes();
+                    SetupLeaderAfterFourLevel();
                 }
                 break;
             case LoreState.BossDefeated:
-                FourTextes();
+                SetupLeaderAfterFourLevel();
                 break;
         }
 
@@ -111,7 +111,7 @@ public class GameOrchestrator : MonoBehaviour, IService
 
     private void SetupLeaderStartTalk()
     {
-        var texst = new List<string>()
+        var texts = new List<string>()
         {
             "??? Ангел-Бедоносец ???",
             "Горе-поводырь",
@@ -120,7 +120,7 @@ public class GameOrchestrator : MonoBehaviour, IService
             "Сирин с собачей головой",
             "Солнечный лучик",
         };
-        G.MetaMain.TroubleManager.SetupTexts(texst);
+        G.MetaMain.TroubleManager.SetupTexts(texts);
     }
     
     private async UniTask FirstLoose()
@@ -153,7 +153,7 @@ public class GameOrchestrator : MonoBehaviour, IService
 
     private void SetupLeaderAfterSecondLevel()
     {
-        var texst = new List<string>()
+        var texts = new List<string>()
         {
             "??? Ангел-Бедоносец ???",
             "Горе-поводырь",
@@ -162,7 +162,7 @@ public class GameOrchestrator : MonoBehaviour, IService
             "Солнечный лучик",
             "Сирин с собачей головой",
         };
-        G.MetaMain.TroubleManager.SetupTexts(texst);
+        G.MetaMain.TroubleManager.SetupTexts(texts);
     }
 
     private async UniTask ThirdLevel()
@@ -186,7 +186,7 @@ public class GameOrchestrator : MonoBehaviour, IService
 
     private void SetupLeaderAfterThirdLevel()
     {
-        var texst = new List<string>()
+        var texts = new List<string>()
         {
             "??? Ангел-Бедоносец ???",
             "Горе-поводырь",
@@ -195,12 +195,12 @@ public class GameOrchestrator : MonoBehaviour, IService
             "Яч",
             "Кошачья гарпия",
         };
-        G.MetaMain.TroubleManager.SetupTexts(texst);
+        G.MetaMain.TroubleManager.SetupTexts(texts);
     }
 
     /// <summary>
-    /// Row 2 is crossed out, then removed two seconds later. FourTextes is the layout that is
-    /// reapplied on later visits.
+    /// Row 2 is crossed out, then removed two seconds later. SetupLeaderAfterFourLevel is the layout
+    /// that is reapplied on later visits.
     /// </summary>
     private async UniTask FourLevel()
     {
@@ -213,9 +213,9 @@ public class GameOrchestrator : MonoBehaviour, IService
         await G.MetaMain.TroubleManager.RemoveLine(2);
     }
 
-    private void FourTextes()
+    private void SetupLeaderAfterFourLevel()
     {
-        var texst = new List<string>()
+        var texts = new List<string>()
         {
             "??? Ангел-Бедоносец ???",
             "Горе-поводырь",
@@ -224,6 +224,6 @@ public class GameOrchestrator : MonoBehaviour, IService
             "Кошачья гарпия",
             "Солнечная улыбка",
         };
-        G.MetaMain.TroubleManager.SetupTexts(texst);
+        G.MetaMain.TroubleManager.SetupTexts(texts);
     }
 }

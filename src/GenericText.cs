@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class GenericText : MonoBehaviour
 {
-    private string value = "none";
+    private string key = "none";
     private TMP_Text text;
     private string[] args;
 
@@ -13,9 +13,9 @@ public class GenericText : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        if (TryGetComponent<TMP_Text>(out var textComopnent))
+        if (TryGetComponent<TMP_Text>(out var textComponent))
         {
-            text = textComopnent;
+            text = textComponent;
         }
         else if (transform.GetComponentInChildren<TMP_Text>(true) != null)
         {
@@ -42,19 +42,19 @@ public class GenericText : MonoBehaviour
     {
         // Clears arguments so those from an earlier call don't carry over.
         this.args = null;
-        this.value = key;
+        this.key = key;
         UpdateUI();
     }
     public void SetupText(string key, params string[] arg)
     {
         this.args = arg;
-        this.value = key;
+        this.key = key;
         UpdateUI();
     }
 
     public void UpdateUI()
     {
-        text.text = G.LocSystem.Get(value, args);
+        text.text = G.LocSystem.Get(key, args);
         // Rebuilds now so size-fitting layouts use the new text width this frame.
         UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(this.gameObject.GetComponent<RectTransform>());
     }

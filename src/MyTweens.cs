@@ -3,11 +3,11 @@ using UnityEngine;
 
 public static class MyTweens
 {
-    public static Tween DOSScaleSaveBounce(this Transform source, Vector3 resultPos, float time)
+    public static Tween DOScaleSafeBounce(this Transform source, Vector3 endScale, float time)
     {
         // InOutBack overshoots below the start, so a scale from 0 would go briefly negative. Any
         // negative axis is clamped to zero.
-        return source.DOScale(resultPos, time).SetEase(Ease.InOutBack).OnUpdate(() =>
+        return source.DOScale(endScale, time).SetEase(Ease.InOutBack).OnUpdate(() =>
         {
             var result = source.localScale;
             if (result.x < 0 || result.y < 0 || result.z < 0)

@@ -108,10 +108,10 @@ public class ObjectPlacer : MonoBehaviour
         {
             if (catmanCount == null) continue;
             if (catmanCount.GetEntity() == null) continue;
-            bool canB = CanBeHatter(catmanCount.GetEntity());
+            bool canBeHatter = CanBeHatter(catmanCount.GetEntity());
             for (int i = 0; i < catmanCount.count; i++)
             {
-                if (canB) hatterCandidates.Add(poolIdx);
+                if (canBeHatter) hatterCandidates.Add(poolIdx);
                 poolIdx++;
             }
         }

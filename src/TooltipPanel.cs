@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public class TooltipPanel : MonoBehaviour
 {
-    private UpgradeSlot s;
+    private UpgradeSlot slot;
     
     [Header("UIStuff")]
     public TMP_Text label;
@@ -15,7 +15,7 @@ public class TooltipPanel : MonoBehaviour
     
     public void Init(UpgradeSlot source)
     {
-        s = source;
+        slot = source;
         
         label.text = G.LocSystem.Get(source.config.keyBase + "Label");
         description.text = G.LocSystem.Get(source.config.keyBase + "Desc");
@@ -23,26 +23,26 @@ public class TooltipPanel : MonoBehaviour
 
     public void Update()
     {
-        if (s != null)
+        if (slot != null)
         {
             // Below max level the effect shows "current -> result"; at max only the current value.
-            if (s.State.CurrentLevel != s.State.MaxLevel)
+            if (slot.State.CurrentLevel != slot.State.MaxLevel)
             {
-                effect.text = s.config.upgradesData.effect.GetCurrentValue() + " -> " + s.config.upgradesData.effect.GetResultValue();
+                effect.text = slot.config.upgradesData.effect.GetCurrentValue() + " -> " + slot.config.upgradesData.effect.GetResultValue();
             }
             else
             {
-                effect.text = s.config.upgradesData.effect.GetCurrentValue();
+                effect.text = slot.config.upgradesData.effect.GetCurrentValue();
             }
             
             // Costs are refreshed every frame so the soul counts follow spending live.
-            SetupCosts(s.State.CurrentLevel);
+            SetupCosts(slot.State.CurrentLevel);
         }
     }
 
-    private void SetupCosts(int state)
+    private void SetupCosts(int level)
     {
-        if (s.State.isMaxed)
+        if (slot.State.isMaxed)
         {
             foreach (var cost in costsLabels)
             {
@@ -52,13 +52,13 @@ public class TooltipPanel : MonoBehaviour
         else
         {
             // Only soul costs are shown; other cost kinds leave the labels as they were.
-            if (s.config.GetRealCost(state).IsSoulCost())
+            if (slot.config.GetRealCost(level).IsSoulCost())
             {
                 costsLabels[0].SetActive(true);
                 // Children 4 and 5 of the first cost label hold the owned souls and the price;
                 // reordering that prefab breaks this.
                 costsLabels[0].transform.GetChild(4).GetComponent<TMP_Text>().text = G.GameState.metaData.souls.ToString();
-                costsLabels[0].transform.GetChild(5).GetComponent<TMP_Text>().text = s.config.GetRealCost(state).soulCost.ToString();
+                costsLabels[0].transform.GetChild(5).GetComponent<TMP_Text>().text = slot.config.GetRealCost(level).soulCost.ToString();
             }
         }
     }

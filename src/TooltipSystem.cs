@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 public class TooltipSystem : MonoBehaviour, IService, INeedCameraForCanvas
 {
     private Canvas myCanvas;
-    private GameObject templeTooltip;
+    private GameObject currentTooltip;
 
     private float _deltaUp = 1.5f;
     private bool isMovable;
@@ -27,9 +27,9 @@ public class TooltipSystem : MonoBehaviour, IService, INeedCameraForCanvas
     private void Update()
     {
         // Movable tooltips follow the mouse every frame.
-        if (templeTooltip != null && isMovable)
+        if (currentTooltip != null && isMovable)
         {
-            templeTooltip.transform.position = CalculateDynamicTooltipPos();
+            currentTooltip.transform.position = CalculateDynamicTooltipPos();
         }
     }
 
@@ -45,10 +45,10 @@ public class TooltipSystem : MonoBehaviour, IService, INeedCameraForCanvas
         isMovable = isMov;
         R.Audio.MouseInButton.PlayAsSoundRandomPitch(0.15f);
         
-        templeTooltip = Instantiate(g, myCanvas.transform);
+        currentTooltip = Instantiate(g, myCanvas.transform);
         // The vertical offset comes from the tooltip prefab, so each tooltip type sets its own
         // distance.
-        _deltaUp = templeTooltip.GetComponent<GenericTooltip>().deltaUp;
+        _deltaUp = currentTooltip.GetComponent<GenericTooltip>().deltaUp;
         
         
         if (isMovable is false)
@@ -60,24 +60,24 @@ public class TooltipSystem : MonoBehaviour, IService, INeedCameraForCanvas
             // Flips the offset: cursor in the lower 60% of the screen places the tooltip above,
             // otherwise below.
             pos += (Vector3.up * _deltaUp) * GetScreenVerticalHalf(Input.mousePosition);
-            templeTooltip.transform.position = pos;
+            currentTooltip.transform.position = pos;
         }
         
-        templeTooltip.GetComponent<GenericTooltip>().Open();
+        currentTooltip.GetComponent<GenericTooltip>().Open();
         
-        return templeTooltip;
+        return currentTooltip;
     }
 
     public void HideTooltip()
     {
-        if (templeTooltip == null)
+        if (currentTooltip == null)
         {
             return;
         }
 
-        if (templeTooltip.GetComponent<GenericTooltip>() != null)
+        if (currentTooltip.GetComponent<GenericTooltip>() != null)
         {
-            templeTooltip.GetComponent<GenericTooltip>().Close();
+            currentTooltip.GetComponent<GenericTooltip>().Close();
         }
         
     }

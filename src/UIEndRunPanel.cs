@@ -93,11 +93,11 @@ public class UIEndRunPanel : MonoBehaviour
     {
         string s = "<+grow curve=easeoutback>Убито существ:\n\n";
         
-        var m = G.GameState.runData.currentKilledCatmans.Keys.ToList();
+        var killedIds = G.GameState.runData.currentKilledCatmans.Keys.ToList();
 
         // The hatter is listed first and reports its own money total, not kills times a per-kill
         // rate.
-        if (m.Contains(G.GameState.stats.hatterPath))
+        if (killedIds.Contains(G.GameState.stats.hatterPath))
         {
             var cId = G.GameState.stats.hatterPath;
             var cName = CMS.Get<CMSEntity>(cId).Get<CatmanData>().name;
@@ -108,7 +108,7 @@ public class UIEndRunPanel : MonoBehaviour
         }
         
         // The rest are sorted by tier; the hatter is skipped here since it was already written.
-        foreach (var k in m.OrderBy(a => CMS.Get<CMSEntity>(a).Get<CatmanData>().tier))
+        foreach (var k in killedIds.OrderBy(a => CMS.Get<CMSEntity>(a).Get<CatmanData>().tier))
         {
             if (k == G.GameState.stats.hatterPath)
                 continue;

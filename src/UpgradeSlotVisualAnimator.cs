@@ -24,7 +24,7 @@ public class UpgradeSlotVisualAnimator
         _transformTween?.Kill(true);
         visualRoot.localScale = Vector3.one * 0;
 
-        _transformTween = visualRoot.DOSScaleSaveBounce(Vector3.one, 0.1f);
+        _transformTween = visualRoot.DOScaleSafeBounce(Vector3.one, 0.1f);
     }
 
     public void Punch(float count)
@@ -43,7 +43,7 @@ public class UpgradeSlotVisualAnimator
         _transformTween?.Kill(false);
         visualRoot.localScale = Vector3.one;
 
-        _transformTween = visualRoot.DOSScaleSaveBounce(Vector3.one * 1.3f, 0.2f);
+        _transformTween = visualRoot.DOScaleSafeBounce(Vector3.one * 1.3f, 0.2f);
     }
 
     public void SizeOut()
@@ -54,7 +54,7 @@ public class UpgradeSlotVisualAnimator
         // Starts from 1.3 even if the grow tween was cut short.
         visualRoot.localScale = Vector3.one * 1.3f;
 
-        _transformTween = visualRoot.transform.DOSScaleSaveBounce(Vector3.one, 0.2f);
+        _transformTween = visualRoot.transform.DOScaleSafeBounce(Vector3.one, 0.2f);
     }
 
     public void Dispose()
