@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using QAHive.Unity;
 using UnityEngine;
-using BotCommand = QAHive.Unity.BotCommand;
 
 /// <summary>
 /// Drives an automated run. Time is sped up and audio muted on every Init, whether or not a bot is

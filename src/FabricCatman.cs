@@ -34,7 +34,7 @@ public static class FabricCatman
             state.currentHP *= G.GameState.stats.hatterMultHp;
             // Reward is the soul count times the multiplier, cut toward zero: 5 souls × 1.5 gives
             // 7.
-            state.specialReward = (int)((float)G.GameState.stats.dictCatmanIdToSoulCount[config.id] * G.GameState.stats.hatterMultReward);
+            state.specialReward = (int)(G.GameState.stats.dictCatmanIdToSoulCount[config.id] * G.GameState.stats.hatterMultReward);
         }
      
         return state;

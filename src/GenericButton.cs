@@ -13,12 +13,12 @@ public class GenericButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
         R.Audio.MouseInButton.PlayAsSoundRandomPitch(0.17f);
         // Animates child 0, not the button itself, so the hit area stays fixed. Hover dips to 0.7,
         // then settles at 0.8.
-        DOTween.Sequence().Append(((RectTransform)transform).GetChild(0).DOScale(Vector3.one * 0.7f, 0.1f).SetEase(Ease.OutBack)).Append(((RectTransform)transform).GetChild(0).DOScale(Vector3.one * 0.8f, 0.2f).SetEase(Ease.OutBack));
+        DOTween.Sequence().Append(transform.GetChild(0).DOScale(Vector3.one * 0.7f, 0.1f).SetEase(Ease.OutBack)).Append(transform.GetChild(0).DOScale(Vector3.one * 0.8f, 0.2f).SetEase(Ease.OutBack));
     }
 
     public void OnPointerExit(PointerEventData eventData)
     {
-        ((RectTransform)transform).GetChild(0).DOScale(Vector3.one, 0.3f);
+        transform.GetChild(0).DOScale(Vector3.one, 0.3f);
     }
 
     public void OnPointerClick(PointerEventData eventData)
@@ -26,7 +26,7 @@ public class GenericButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
         R.Audio.part.PlayAsSoundRandomPitch(0.15f);
         // Dips to 0.55 and returns to hover scale. OnClick runs right away and does not wait for
         // the tween.
-        DOTween.Sequence().Append(((RectTransform)transform).GetChild(0).DOScale(Vector3.one * 0.55f, 0.1f)).Append(((RectTransform)transform).GetChild(0).DOScale(Vector3.one * 0.8f, 0.1f));
+        DOTween.Sequence().Append(transform.GetChild(0).DOScale(Vector3.one * 0.55f, 0.1f)).Append(transform.GetChild(0).DOScale(Vector3.one * 0.8f, 0.1f));
         OnClick.Invoke();
     }
     public void OnDestroy()
@@ -34,6 +34,6 @@ public class GenericButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
         // This kills only tweens targeting the GameObject. The child scale tweens target the
         // child's transform, so they need their own DOKill.
         DOTween.Kill(this.gameObject);
-        ((RectTransform)transform).GetChild(0).DOKill();
+        transform.GetChild(0).DOKill();
     }
 }

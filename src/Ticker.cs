@@ -40,7 +40,7 @@ public class Ticker : MonoBehaviour, IService
     /// </summary>
     public async UniTask WaitTicks(int count, System.Threading.CancellationToken token)
     {
-        await UniTask.Delay(TimeSpan.FromSeconds((double)(0.1f * count)), DelayType.DeltaTime,
+        await UniTask.Delay(TimeSpan.FromSeconds(0.1f * count), DelayType.DeltaTime,
             PlayerLoopTiming.Update, token);
     }
 
@@ -50,7 +50,7 @@ public class Ticker : MonoBehaviour, IService
     /// </summary>
     public async UniTask WaitTicks(float count)
     {
-        await UniTask.Delay(TimeSpan.FromSeconds((double)(0.1f * count)));
+        await UniTask.Delay(TimeSpan.FromSeconds(0.1f * count));
     }
 
     /// <summary>

@@ -49,10 +49,9 @@ public class TroubleUIManager : MonoBehaviour
         lines[id].UpdateNum(6);
         for (int i = id+1; i < lines.Count; i++)
         {
-            int _i = i;
             // Row i moves to slot i-1, whose one-based number is i.
-            lines[_i].UpdateNum(_i);
-            lines[_i].transform.DOMove(poses[_i-1],1.5f).SetEase(Ease.InOutBack);
+            lines[i].UpdateNum(i);
+            lines[i].transform.DOMove(poses[i-1],1.5f).SetEase(Ease.InOutBack);
         }
         await line.DOMove(poses[5],1.5f).SetEase(Ease.InOutBack).AsyncWaitForCompletion().AsUniTask();
     }

@@ -13,7 +13,7 @@ public class UIPanelScaler : MonoBehaviour
     {
         inAnim = true;
         R.Audio.PanelIn.PlayAsSound(0);
-        Transform panel = ((RectTransform)transform).GetChild(0);
+        Transform panel = transform.GetChild(0);
         panel.localScale = Vector3.zero;
         await UniTask.Delay(50);
         await panel.DOScale(Vector3.one, 0.8f).SetEase(Ease.OutElastic, 1.1f, 0.5f).AsyncWaitForCompletion();
@@ -33,7 +33,7 @@ public class UIPanelScaler : MonoBehaviour
     {
         inAnim = true;
         DOTween.Sequence();
-        await ((RectTransform)transform).GetChild(0).DOScale(Vector3.one * 0.0f, 0.5f).SetEase(Ease.InBack, 0.7f).AsyncWaitForCompletion();
+        await transform.GetChild(0).DOScale(Vector3.zero, 0.5f).SetEase(Ease.InBack, 0.7f).AsyncWaitForCompletion();
         await UniTask.Delay(75);
         inAnim = false;
         gameObject.SetActive(false);

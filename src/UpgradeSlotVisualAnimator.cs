@@ -22,7 +22,7 @@ public class UpgradeSlotVisualAnimator
         // Kill(true) completes the running tween first, so its end state can't overwrite the reset
         // to zero.
         _transformTween?.Kill(true);
-        visualRoot.localScale = Vector3.one * 0;
+        visualRoot.localScale = Vector3.zero;
 
         _transformTween = visualRoot.DOScaleSafeBounce(Vector3.one, 0.1f);
     }
@@ -50,11 +50,11 @@ public class UpgradeSlotVisualAnimator
     {
         isHovered = false;
         // Kills every tween on the transform, not only _transformTween.
-        visualRoot.transform.DOKill(false);
+        visualRoot.DOKill(false);
         // Starts from 1.3 even if the grow tween was cut short.
         visualRoot.localScale = Vector3.one * 1.3f;
 
-        _transformTween = visualRoot.transform.DOScaleSafeBounce(Vector3.one, 0.2f);
+        _transformTween = visualRoot.DOScaleSafeBounce(Vector3.one, 0.2f);
     }
 
     public void Dispose()
