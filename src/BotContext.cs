@@ -1,4 +1,5 @@
 using System;
+using QAHive.Unity;
 
 public static class BotContext
 {
@@ -11,7 +12,7 @@ public static class BotContext
     /// </summary>
     public static void Detect()
     {
-        IsBotRun   = !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("QAHIVE_PIPE"));
+        IsBotRun   = !string.IsNullOrEmpty(Environment.GetEnvironmentVariable(BotBridge.PipeEnvVariable));
         ProfileDir = Environment.GetEnvironmentVariable("QAHIVE_PROFILE_DIR");
     }
 }

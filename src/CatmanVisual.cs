@@ -51,7 +51,7 @@ public class CatmanVisual: MonoBehaviour
         _catman = cm;
         _config = data;
 
-        if (data.id == "CMS/Catmans/CatmanEnd")
+        if (data.id == Catman.CatmanEndId)
         {
             isEnder = true;
             knife.SetActive(true);

@@ -8,7 +8,7 @@ public static class FabricCatman
         {
             _startConfig = config,
             isHatter = isHatter,
-            isEnd = config.id == "CMS/Catmans/CatmanEnd",
+            isEnd = config.id == Catman.CatmanEndId,
 
             maxHP = data.hp,
             currentHP = data.hp,

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-[AddTypeMenu("3. SuckingLine//OpenSucking")]
+[AddTypeMenu(EffectNames.SuckingLine + "/OpenSucking")]
 public class SuckingOpen : IEffect
 {
     public void InvokeEffect()

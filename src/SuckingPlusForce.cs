@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-[AddTypeMenu("3. SuckingLine//SuckPlusForce")]
+[AddTypeMenu(EffectNames.SuckingLine + "/SuckPlusForce")]
 public class SuckingPlusForce : IEffect
 {
     public float count = 0f;

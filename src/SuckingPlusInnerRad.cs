@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-[AddTypeMenu("3. SuckingLine//SuckPlusInnerRad")]
+[AddTypeMenu(EffectNames.SuckingLine + "/SuckPlusInnerRad")]
 public class SuckingPlusInnerRad : IEffect
 {
     public float count = 0f;

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-[AddTypeMenu("3. SuckingLine//SuckPlusRad")]
+[AddTypeMenu(EffectNames.SuckingLine + "/SuckPlusRad")]
 public class SuckingPlusRad : IEffect
 {
     public float count = 0f;
