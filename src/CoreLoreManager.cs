@@ -134,8 +134,8 @@ public class CoreLoreManager : MonoBehaviour
         await UniTask.Delay(2000);
         SunsmileOne.GetComponent<SpriteRenderer>().sprite = LaughtSprite;
         SunsmileOne.GetComponent<SpriteRenderer>().material.SetFloat("_ShakeUvSpeed", 8f);
-        // The laugh loops here instead of playing once; the returned id is needed to stop it at
-        // line 124.
+        // The laugh loops here instead of playing once; the returned id stops it after the strike
+        // flash.
         int loop = G.AudioManager.PlayLoop(R.Audio.WinMouthLaught,0);
         await UniTask.Delay(2000);
         catmanLore.transform.position = new Vector3(3.882f,1.072f,0);
@@ -156,7 +156,7 @@ public class CoreLoreManager : MonoBehaviour
         catmanLore.transform.position = Vector3.zero;
         // Started but not awaited yet, so the catman's jump plays under the blackout and the fall
         // of the halves.
-        var tween = catmanLore.transform.DOMove(new Vector3(-2.63f,-1.43f,0f), 0.3f).SetEase(Ease.OutQuad).AsyncWaitForCompletion().AsUniTask();
+        var jump = catmanLore.transform.DOMove(new Vector3(-2.63f,-1.43f,0f), 0.3f).SetEase(Ease.OutQuad).AsyncWaitForCompletion().AsUniTask();
         await UniTask.Delay(500);
         blackOut.alpha = 0;
         SunsmileOne.gameObject.SetActive(false);
@@ -172,8 +172,8 @@ public class CoreLoreManager : MonoBehaviour
         rightSmilePart.transform.DOMoveX(5, 2.5f).SetEase(Ease.Linear).SetLink(gameObject);
         rightSmilePart.transform.DOMoveY(-20, 2f).SetEase(Ease.InQuad).SetLink(gameObject).OnComplete(()=>rightSmilePart.SetActive(false));
         rightSmilePart.transform.DORotate(new Vector3(0,0,-90), 2.5f).SetEase(Ease.Linear).SetLink(gameObject);
-        // Waits for the jump started at line 131, long done by now after the 500 ms delay.
-        await tween;
+        // Waits for the jump started under the blackout, long done by now after the 500 ms delay.
+        await jump;
         await UniTask.Delay(3000);
         await catmanLore.transform.DOMove(new Vector3(0,0f,0), 1).SetEase(Ease.OutQuad).AsyncWaitForCompletion().AsUniTask();
         textAnimator.transform.parent.transform.position = new Vector3(0, 1.25f, 0);

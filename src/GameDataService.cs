@@ -259,7 +259,7 @@ public class GameDataService : MonoBehaviour, IService
     private void OnApplicationPause(bool pauseStatus)
     {
         // pauseStatus is true when the app goes to background. Resuming does not save.
-        if (_isInitialized & pauseStatus && _hasValidSave)
+        if (_isInitialized && pauseStatus && _hasValidSave)
         {
             Save(force: false);
         }
